@@ -315,7 +315,7 @@ public class BoardManager : MahjongObject
     /// pushed to LastHitBrick; otherwise both are pushed back in their original order and
     /// deselected. The stack must hold at least two tiles.
     /// </summary>
-    public bool isMatch(Stack<BrickBase> selectedBricks, bool fast)
+    public bool isMatch(Stack<BrickBase> selectedBricks, bool fast = false)
     {
         BrickBase t1 = selectedBricks.Pop();
         BrickBase t2 = selectedBricks.Pop();

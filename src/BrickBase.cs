@@ -38,7 +38,7 @@ public class BrickBase: IComparable
         isDead = true;
     }
 
-    public void SetSelected(bool yn,bool fast)
+    public void SetSelected(bool yn,bool fast = false)
     {
         if (isDead) return;
         isSelected = yn;

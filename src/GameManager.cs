@@ -1,4 +1,4 @@
-using Sounds;
+using static Sounds;
 using System;
 using System.Collections;
 using System.Collections.Generic;
