@@ -2,6 +2,7 @@
 // values and button wiring, as the Unity editor would. What the objects do stays in src/.
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.Audio;
@@ -161,7 +162,6 @@ public static class Scenes
     {
         GameObject table = new GameObject("Table");
         table.tag = "Respawn";
-        table.transform.position = new Vector3(7.75f, 0f, -5.8f);
 
         Mesh[] meshes = new Mesh[36];
         for (int i = 0; i < 36; i++)
@@ -187,6 +187,7 @@ public static class Scenes
 
         GameManager game = Node("GameManager", m).AddComponent<GameManager>();
         CameraController camera = Node("CameraController", m, typeof(Camera), typeof(AudioListener), typeof(GUILayer)).AddComponent<CameraController>();
+        camera.StartOffset = new Vector3(0f, 14f, -12f);
 
         GameObject uiObject = Ui("UIManager", m, typeof(CanvasGroup));
         Sounds sounds = Node("Sounds", m, typeof(AudioSource)).AddComponent<Sounds>();
@@ -199,6 +200,8 @@ public static class Scenes
         board.SelectionColor = new Color32(255, 220, 90, 255);
         board.HintColor = new Color32(120, 255, 120, 255);
         board.ParticleDestory = particle;
+        // Centres the board (16 by 9 tiles) on the table.
+        Set(board, "positionOffset", Enumerable.Repeat(new Vector3(-7.75f, 0f, 5.8f), 10).ToArray());
         Simulator simulator = Node("Simulator", m).AddComponent<Simulator>();
         Bank bank = Node("Bank", m).AddComponent<Bank>();
         bank.LotteryRange = 3;

@@ -100,14 +100,13 @@ public class CameraController : MahjongObject
     }
 
     /// <summary>
-    /// Resets the vertical angle and lets input move the camera again. The wait comes after that,
-    /// so it has no effect.
+    /// Resets the vertical angle, holds the camera for two seconds, then lets input move it again.
     /// </summary>
     System.Collections.IEnumerator ReleaseCamera()
     {
         cameraAngleY = -25;
-        cameraFix = false;
         yield return new WaitForSeconds(2f);
+        cameraFix = false;
     }
 
     public void InitGamePlay()
@@ -169,10 +168,9 @@ public class CameraController : MahjongObject
 
     public void SetFOV(float a)
     {
-        FOV = a;
-        // The stored FOV is kept unclamped while the camera's value is clamped, so pinching past a
-        // limit builds up extra that must be undone before the view changes again.
-        cam.fieldOfView = Mathf.Clamp(FOV, minFOV, maxFOV);
+        // The stored FOV is kept clamped, so a pinch past a limit turns back at once.
+        FOV = Mathf.Clamp(a, minFOV, maxFOV);
+        cam.fieldOfView = FOV;
     }
 
     public void CameraFixPosition()

@@ -379,13 +379,13 @@ public class GameManager : MahjongObject
     /// </summary>
     public void NextLevel()
     {
-        if (Level < LevelsCount)
+        if (Level < LevelsCount - 1)
         {
             Level++;
         }
         else
         {
-            if (World < LevelsManager.LevelAssets.Length) { World++; Level = 0; }
+            if (World < LevelsManager.LevelAssets.Length - 1) { World++; Level = 0; }
         }
         NewGame();
     }
@@ -501,7 +501,7 @@ public class GameManager : MahjongObject
             {
                 Bank.Take(1, "GoBack");
                 UpdateMoves();
-                UiManager.CounterText.text = BoardManager.BaseBricks.Count.ToString() + " · " + BoardManager.TotalCount.ToString();
+                UiManager.CounterText.text = BoardManager.GetLiveBricks().ToString() + " · " + BoardManager.TotalCount.ToString();
                 ScoreManager.ComboTakeOne();
             }
         }

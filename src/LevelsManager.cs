@@ -85,8 +85,11 @@ public class LevelsManager : MahjongObject
     }
 
     string url = "";
+    /// <summary> Address of the level server; {0} is the level index, written with two digits. </summary>
+    public string LevelsUrl = "http://levels.example/ML/{0:00}.json";
     /// <summary>
-    /// On success the result goes only into netLevel; on error the message is shown in a dialog.
+    /// On success the level is handed on through OnLevelDataLoaded as server data; on error the
+    /// message is shown in a dialog.
     /// </summary>
     private IEnumerator LoadFromNet()
     {
@@ -97,6 +100,7 @@ public class LevelsManager : MahjongObject
         if (www.error == null)
         {
             netLevel = JsonUtility.FromJson<Info>(www.text);
+            if (OnLevelDataLoaded != null) OnLevelDataLoaded(GameManager.World, netLevel.LevelIndex, netLevel, false);
         }
         else
         {
@@ -107,8 +111,7 @@ public class LevelsManager : MahjongObject
 
     public void GetLevelNet(int index)
     {
-        // The index is written after a literal 0, so 5 becomes 05 but 12 becomes 012.
-        url = string.Format("http://levels.example/ML/0{0}.json", index);
+        url = string.Format(LevelsUrl, index);
         StartCoroutine(LoadFromNet());
     }
 
