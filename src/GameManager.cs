@@ -379,6 +379,7 @@ public class GameManager : MahjongObject
     /// </summary>
     public void NextLevel()
     {
+        UiManager.HideDialog();
         if (Level < LevelsCount - 1)
         {
             Level++;
@@ -392,6 +393,7 @@ public class GameManager : MahjongObject
 
     public void PrevLevel()
     {
+        UiManager.HideDialog();
         if (Level > 0)
         {
             Level--;
