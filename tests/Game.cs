@@ -34,6 +34,24 @@ public abstract class Game : IDisposable
 
     protected static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
 
+    protected static BoardManager Board { get { return Find<BoardManager>(); } }
+
+    /// <summary>Taps a free matching pair, as a player would; false when there is none.</summary>
+    protected bool MatchPair()
+    {
+        var free = Board.BaseBricks.Where(b => !b.isDead && Board.isOnTop(b) && Board.isFree(b)).ToList();
+        var pair = free.GroupBy(b => b.Type).FirstOrDefault(g => g.Count() >= 2);
+        if (pair == null) return false;
+        Run("click " + pair.First().Brick.name, "click " + pair.Skip(1).First().Brick.name);
+        return true;
+    }
+
+    /// <summary>Clears the board pair by pair, a second between pairs.</summary>
+    protected void Solve()
+    {
+        while (MatchPair()) Run("wait 1");
+    }
+
     /// <summary>From the menu into world 1's first level.</summary>
     protected string PlayFirstLevel()
     {
