@@ -1,0 +1,25 @@
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+
+public class BuildTests : Game
+{
+    /// <summary>A level played with one seed: its bricks' places, tiles and IDs.</summary>
+    string BoardOf(int seed)
+    {
+        Run("wait 2", "click Play", "click World1", "wait 3");
+        Find<LevelsManager>().LevelAssets[0].Levels[0].Seeds = new List<int> { seed };
+        Run("click MiddleLevel", "wait 1");
+        return string.Join(",", Board.BaseBricks.Select(b => b.X + ":" + b.Y + ":" + b.Z + ":" + b.Type + ":" + b.ID));
+    }
+
+    [Fact]
+    public void ASeedAlwaysBuildsTheSameBoard()
+    {
+        string first = BoardOf(303114919);
+        Restart();
+        Assert.Equal(first, BoardOf(303114919));
+        Restart();
+        Assert.NotEqual(first, BoardOf(471885900));
+    }
+}
