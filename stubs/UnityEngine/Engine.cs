@@ -43,13 +43,13 @@ namespace UnityEngine
             Exceptions.Clear();
             sceneToLoad = null; frameCount = 0; quitRequested = false; Time.time = 0;
             Input.Clear();
-            LateFrame = null;
+            AudioSource.oneShots.Clear();
         }
 
         public static void Frame()
         {
             frameCount++;
-            Time.time += Time.deltaTime;
+            Time.time = frameCount * Time.deltaTime;
             foreach (MonoBehaviour b in behaviours.ToArray())
                 if (b.isActiveAndEnabled && b.awoken && !b.started) { b.started = true; Call(b, "Start"); }
             foreach (MonoBehaviour b in behaviours.ToArray())

@@ -144,11 +144,11 @@ namespace CreativeSpore.LeanTweenExt
     public static class LeanTween
     {
         static readonly List<LTDescr> tweens = new List<LTDescr>();
-        static bool hooked;
+
+        static LeanTween() { Engine.LateFrame += Advance; }
 
         static LTDescr Add(GameObject target, float time, Action<float> apply)
         {
-            if (!hooked) { hooked = true; Engine.LateFrame += Advance; }
             LTDescr d = new LTDescr { target = target, time = time, apply = apply };
             tweens.Add(d);
             return d;
@@ -157,7 +157,6 @@ namespace CreativeSpore.LeanTweenExt
         static void Advance()
         {
             foreach (LTDescr d in tweens.ToArray()) if (!d.Advance()) tweens.Remove(d);
-            if (tweens.Count == 0) { hooked = false; Engine.LateFrame -= Advance; }
         }
 
         public static LTDescr scale(GameObject gameObject, Vector3 to, float time)
