@@ -57,7 +57,7 @@ public static class Program
             case "click":
             case "hold":
             case "slide":
-                GameObject target = Target(w.Length > 1 ? w[1] : "", w[0] != "hold");
+                GameObject target = Target(w.Length > 1 ? w[1] : "");
                 if (target == null) break;
                 if (w[0] == "click")
                     foreach (IPointerClickHandler h in target.GetComponents<IPointerClickHandler>()) h.OnPointerClick(new PointerEventData());
@@ -67,6 +67,7 @@ public static class Program
                     foreach (IPointerDownHandler h in target.GetComponents<IPointerDownHandler>()) h.OnPointerDown(new PointerEventData());
                     Frames(Number(2));
                     foreach (IPointerUpHandler h in target.GetComponents<IPointerUpHandler>()) h.OnPointerUp(new PointerEventData());
+                    foreach (IPointerClickHandler h in target.GetComponents<IPointerClickHandler>()) h.OnPointerClick(new PointerEventData());
                 }
                 break;
             default: Console.WriteLine("Unknown command: " + w[0]); break;
@@ -104,13 +105,13 @@ public static class Program
         return true;
     }
 
-    static GameObject Target(string name, bool needsSelectable)
+    static GameObject Target(string name)
     {
         var found = Engine.Objects.Where(g => g.name == name && g.activeInHierarchy).ToList();
         GameObject go = found.FirstOrDefault(g => Visible(g) && Interactable(g)) ?? found.FirstOrDefault(Visible) ?? found.FirstOrDefault();
         string why = go == null ? "no such object" : !Visible(go) ? "hidden" : !Interactable(go) ? "not interactable" : null;
         if (why == null) return go;
-        Console.WriteLine("Can't " + "press " + name + ": " + why);
+        Console.WriteLine("Can't press " + name + ": " + why);
         return null;
     }
 
