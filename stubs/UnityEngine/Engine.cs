@@ -44,6 +44,7 @@ namespace UnityEngine
             sceneToLoad = null; frameCount = 0; quitRequested = false; Time.time = 0;
             Input.Clear();
             AudioSource.oneShots.Clear();
+            UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.axes.Clear();
         }
 
         public static void Frame()

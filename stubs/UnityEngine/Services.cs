@@ -192,7 +192,7 @@ namespace UnityStandardAssets.CrossPlatformInput
 {
     public static class CrossPlatformInputManager
     {
-        static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+        internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         public static float GetAxis(string name) { return axes.TryGetValue(name, out float v) ? v : 0f; }
         /// <summary>The virtual joystick or tilt sets its axis here.</summary>
         public static void SetAxis(string name, float value) { axes[name] = value; }
