@@ -36,11 +36,11 @@ public abstract class Game : IDisposable
 
     protected static BoardManager Board { get { return Find<BoardManager>(); } }
 
-    /// <summary>Taps a free matching pair, as a player would; false when there is none.</summary>
+    /// <summary>Taps a free matching pair, lowest tile first as FindSeed plays; false when there is none.</summary>
     protected bool MatchPair()
     {
         var free = Board.BaseBricks.Where(b => !b.isDead && Board.isOnTop(b) && Board.isFree(b)).ToList();
-        var pair = free.GroupBy(b => b.Type).FirstOrDefault(g => g.Count() >= 2);
+        var pair = free.GroupBy(b => b.Type).OrderBy(g => g.Key).FirstOrDefault(g => g.Count() >= 2);
         if (pair == null) return false;
         Run("click " + pair.First().Brick.name, "click " + pair.Skip(1).First().Brick.name);
         return true;

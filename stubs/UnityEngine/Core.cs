@@ -217,14 +217,15 @@ namespace UnityEngine
     }
 
     /// <summary>Stand-in for the sign-in and score service: a local player signs in, and the achievements and
-    /// scores reported are kept in memory. Offline (tests only) makes every call fail.</summary>
+    /// scores reported are kept in memory; answers come later in the frame, as over a network. Offline (tests
+    /// only) makes every call fail.</summary>
     public static class Social
     {
         class Achievement : IAchievement { public string id { get; set; } public double percentCompleted { get; set; } }
         class User : ILocalUser
         {
             public bool authenticated { get; set; }
-            public void Authenticate(Action<bool> callback) { authenticated = !Offline; callback(authenticated); }
+            public void Authenticate(Action<bool> callback) { authenticated = !Offline; bool ok = authenticated; Engine.Answer(() => callback(ok)); }
         }
 
         public static bool Offline;
@@ -237,19 +238,22 @@ namespace UnityEngine
 
         public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
-            if (Ok) achievements[achievementID] = Math.Max(progress, achievements.TryGetValue(achievementID, out double p) ? p : 0);
-            callback(Ok);
+            bool ok = Ok;
+            if (ok) achievements[achievementID] = Math.Max(progress, achievements.TryGetValue(achievementID, out double p) ? p : 0);
+            Engine.Answer(() => callback(ok));
         }
 
         public static void ReportScore(long score, string board, Action<bool> callback)
         {
-            if (Ok) scores[board] = Math.Max(score, scores.TryGetValue(board, out long s) ? s : 0);
-            callback(Ok);
+            bool ok = Ok;
+            if (ok) scores[board] = Math.Max(score, scores.TryGetValue(board, out long s) ? s : 0);
+            Engine.Answer(() => callback(ok));
         }
 
         public static void LoadAchievements(Action<IAchievement[]> callback)
         {
-            callback(achievements.Select(a => (IAchievement)new Achievement { id = a.Key, percentCompleted = a.Value }).ToArray());
+            IAchievement[] all = achievements.Select(a => (IAchievement)new Achievement { id = a.Key, percentCompleted = a.Value }).ToArray();
+            Engine.Answer(() => callback(all));
         }
 
         public static void ShowAchievementsUI()

@@ -21,6 +21,7 @@ namespace UnityEngine
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<Invocation> invokes = new List<Invocation>();
         static readonly List<Delayed> delayed = new List<Delayed>();
+        static readonly List<Action> answers = new List<Action>();
         static readonly List<Object> destroyQueue = new List<Object>();
         static List<Component> pending;
         internal static int? sceneToLoad;
@@ -39,7 +40,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (GameObject go in objects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
-            objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); delayed.Clear(); destroyQueue.Clear(); loading.Clear();
+            objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); delayed.Clear(); destroyQueue.Clear(); loading.Clear(); answers.Clear();
             Exceptions.Clear();
             sceneToLoad = null; frameCount = 0; quitRequested = false; Time.time = 0;
             Input.Clear();
@@ -62,6 +63,7 @@ namespace UnityEngine
             }
             foreach (Coroutine c in coroutines.ToArray()) if (coroutines.Contains(c) && c.Ready()) Step(c);
             foreach (AsyncOperation op in loading.ToArray()) op.Advance();
+            foreach (Action a in answers.ToArray()) { answers.Remove(a); Protect(a); }
             Protect(() => LateFrame?.Invoke());
             foreach (Delayed d in delayed.Where(d => d.at <= Time.time + 1e-4f).ToList()) { delayed.Remove(d); destroyQueue.Add(d.target); }
             EndOfFrame();
@@ -146,6 +148,9 @@ namespace UnityEngine
             if (now && !was) Call(b, "OnEnable");
             if (!now && was) Call(b, "OnDisable");
         }
+
+        /// <summary>A service's answer, delivered after this frame's Start and Update calls.</summary>
+        internal static void Answer(Action a) { answers.Add(a); }
 
         internal static void Destroy(Object obj, float t)
         {
