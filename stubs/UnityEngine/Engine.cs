@@ -235,7 +235,7 @@ namespace UnityEngine
             for (Type t = from.GetType(); t != typeof(Object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsNotSerialized) continue;
+                    if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsDefined(typeof(NonSerializedAttribute))) continue;
                     object v = f.GetValue(from);
                     if (v is Object o && map.TryGetValue(o, out Object mapped)) v = mapped;
                     else if (v is Array a && typeof(Object).IsAssignableFrom(a.GetType().GetElementType()))
