@@ -163,14 +163,13 @@ public static class Scenes
         GameObject table = new GameObject("Table");
         table.tag = "Respawn";
 
-        Mesh[] meshes = new Mesh[36];
         for (int i = 0; i < 36; i++)
         {
             GameObject tile = new GameObject("tile" + i.ToString("00"));
             tile.tag = "brick";
             tile.transform.position = new Vector3(0, -100, 0);
             tile.AddComponent<MeshRenderer>().sharedMaterials = new[] { Asset<Material>("Tile") };
-            tile.AddComponent<MeshFilter>().mesh = meshes[i] = Asset<Mesh>("tile" + i.ToString("00"));
+            tile.AddComponent<MeshFilter>().mesh = Asset<Mesh>("tile" + i.ToString("00"));
             tile.AddComponent<Brick>();
             Node("Select", tile.transform).SetActive(false);
             Node("Miss", tile.transform).SetActive(false);

@@ -210,10 +210,8 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-        public int emitted { get; private set; }
-        public void Play() { isPlaying = true; }
-        public void Emit(int count) { emitted += count; }
+        public void Play() { }
+        public void Emit(int count) { }
     }
 
     /// <summary>Stand-in for the sign-in and score service: a local player signs in, and the achievements and

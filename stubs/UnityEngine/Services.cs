@@ -42,7 +42,6 @@ namespace UnityEngine.Audio
         /// <summary>Stand-in: the snapshot last transitioned to.</summary>
         public AudioMixerSnapshot snapshot;
         public bool SetFloat(string name, float value) { values[name] = value; return true; }
-        public bool GetFloat(string name, out float value) { return values.TryGetValue(name, out value); }
     }
 
     public class AudioMixerSnapshot : Object
