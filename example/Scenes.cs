@@ -123,8 +123,6 @@ public static class Scenes
         loader.worldTime = new Text[3];
         loader.worldButton = new Transform[2];
         loader.worldParticle = new ParticleSystem[2];
-        loader.worldButtonLocked = new[] { Asset<Sprite>("World2Locked"), Asset<Sprite>("World3Locked") };
-        loader.worldButtonUnlocked = new[] { Asset<Sprite>("World2Unlocked"), Asset<Sprite>("World3Unlocked") };
         for (int i = 0; i < 3; i++)
         {
             int world = i;
@@ -203,7 +201,6 @@ public static class Scenes
         Set(board, "positionOffset", Enumerable.Repeat(new Vector3(-7.75f, 0f, 5.8f), 10).ToArray());
         Simulator simulator = Node("Simulator", m).AddComponent<Simulator>();
         Bank bank = Node("Bank", m).AddComponent<Bank>();
-        bank.LotteryRange = 3;
         ScoreManager score = Node("ScoreManager", m).AddComponent<ScoreManager>();
         score.pointTextPrefab = pointPrefab;
         score.baseColor = new Color(1f, 1f, 1f);
