@@ -35,12 +35,15 @@ public abstract class Game : IDisposable
     protected static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
 
     protected static BoardManager Board { get { return Find<BoardManager>(); } }
+    protected static LevelsStats Stats { get { return Config.instance.stats; } }
+
+    /// <summary>The live bricks a player may take: uncovered and free on a side.</summary>
+    protected static BrickBase[] Free() { return Board.BaseBricks.Where(b => !b.isDead && Board.isOnTop(b) && Board.isFree(b)).ToArray(); }
 
     /// <summary>Taps a free matching pair, lowest tile first as FindSeed plays; false when there is none.</summary>
     protected bool MatchPair()
     {
-        var free = Board.BaseBricks.Where(b => !b.isDead && Board.isOnTop(b) && Board.isFree(b)).ToList();
-        var pair = free.GroupBy(b => b.Type).OrderBy(g => g.Key).FirstOrDefault(g => g.Count() >= 2);
+        var pair = Free().GroupBy(b => b.Type).OrderBy(g => g.Key).FirstOrDefault(g => g.Count() >= 2);
         if (pair == null) return false;
         Run("click " + pair.First().Brick.name, "click " + pair.Skip(1).First().Brick.name);
         return true;

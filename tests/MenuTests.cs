@@ -5,8 +5,6 @@ using Xunit;
 /// <summary>The menu scene: logo, main menu, world select, loading worlds, unlocks and the end of the game.</summary>
 public class MenuTests : Game
 {
-    static LevelsStats Stats { get { return Config.instance.stats; } }
-
     static void MarkWon(int world, int levels)
     {
         Stats.Worlds[world].OpenWorld();

@@ -6,10 +6,7 @@ using Xunit;
 /// <summary>World scene jobs: level select, play, score, game over, hint, undo, pause; board rules.</summary>
 public class WorldTests : Game
 {
-    static LevelsStats Stats => Config.instance.stats;
     static WorldStat World1 => Stats.Worlds[0];
-
-    BrickBase[] Free() => Board.BaseBricks.Where(b => !b.isDead && Board.isOnTop(b) && Board.isFree(b)).ToArray();
 
     string Tap(params BrickBase[] bricks) => Run(bricks.Select(b => "click " + b.Brick.name).Append("show").ToArray());
 
