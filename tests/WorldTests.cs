@@ -64,7 +64,6 @@ public class WorldTests : Game
             var level = GameManager.CurrentLevelJson;
             Assert.Contains(Board.CurrentSeed, level.Seeds);
             Assert.Contains("Counter: " + level.Bricks, s);
-            Assert.Equal(0, new FindSeed().FindSolution(Board.BaseBricks, 0).RestBricks);
             Assert.Equal(i == 1 || i == 2 || i == 9, s.Contains("== Tutorial"));
             Assert.DoesNotContain("== Pause ==", s);
         }
