@@ -43,7 +43,7 @@ public class Bank:MahjongObject
         Cash += count;
         Save();
         if (BankCashFlow != null)
-            StartCoroutine(ShowCoinsFX());
+            StartCoroutine(ShowCoinsFX(VFX));
         
     }
     public void Put(Product product)
@@ -80,10 +80,11 @@ public class Bank:MahjongObject
         Analytics.IapButtonCancel(product.definition.id);
     }
 
-    IEnumerator ShowCoinsFX()
+    IEnumerator ShowCoinsFX(bool VFX)
     { 
         yield return new WaitForSeconds(1f);
-        BankCashFlow(this, this.Cash, true);
+        if (BankCashFlow != null)
+            BankCashFlow(this, this.Cash, VFX);
     }
 
     public void Lottery()

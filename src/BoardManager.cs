@@ -138,10 +138,9 @@ public class BoardManager : MahjongObject
         }
         else
         {
-            // Past the end it wraps to the first seed and resets the index, but returns seed 0
-            // without advancing, so that seed comes up twice in a row. An empty list throws here.
+            // Past the end it wraps to the first seed; an empty list gets a random seed.
             currentSeedIndex = 0;
-            return li.Seeds[currentSeedIndex];
+            return li.Seeds.Count > 0 ? ReturnNextSeed(li) : ReturnRandomSeed(li);
         }
 
     }
@@ -205,7 +204,7 @@ public class BoardManager : MahjongObject
     private void Levels_OnLevelDataLoaded1(int World, int Level, LevelsManager.Info li, bool isLocal)
     {
         // Only server data rebuilds the board; local data is handled elsewhere. The server level
-        // is built from its first stored seed.
+        // is built from its first stored seed, or from a random one when it has none.
         if (!isLocal)
         {
             CurrentLevel = li;
@@ -213,7 +212,7 @@ public class BoardManager : MahjongObject
             {
                 Log.info("Recived server data, levelDataLenght: " + CurrentLevel.LevelData.Length);
                 Clean();
-                   BuildLevel(li.Seeds[0]);
+                   BuildLevel(li.Seeds.Count > 0 ? li.Seeds[0] : 0);
             }
         }
     }
@@ -537,8 +536,9 @@ public class BoardManager : MahjongObject
     }
 
     /// <summary>
-    /// Assigns new types to the living tiles only, using the group size taken from the full tile
-    /// count. ChangeTiles must then be called to update the meshes.
+    /// Assigns new types to the living tiles only; the removed pairs keep their types and are
+    /// counted first, so every type is left an even number of living tiles. ChangeTiles must then
+    /// be called to update the meshes.
     /// </summary>
     public void Shuffle()
     {
@@ -551,6 +551,11 @@ public class BoardManager : MahjongObject
         }
         typeGroup = new int[36];
         JustKilled.Clear();
+        foreach (BrickBase bb in BaseBricks)
+        {
+            if (bb.isDead)
+                typeGroup[bb.Type]++;
+        }
         foreach (BrickBase bb in BaseBricks)
         {
             if (!bb.isDead)

@@ -66,10 +66,10 @@ public class BrickBase: IComparable
 
     public int CompareTo(object obj)
     {
-        if (Z >= (obj as BrickBase).Z && Index > (obj as BrickBase).Index)
-            return Index;
+        if (Z != (obj as BrickBase).Z)
+            return Z.CompareTo((obj as BrickBase).Z);
         else
-            return (obj as BrickBase).Index;
+            return Index.CompareTo((obj as BrickBase).Index);
     }
     public void PrintInfo(string header)
     {

@@ -150,9 +150,9 @@ public class CameraController : MahjongObject
 
     public void SetRotation(Quaternion rot)
     {
-        // Rotates the starting offset around the world origin and eases toward it a fraction each
+        // Rotates the starting offset around the target and eases toward it a fraction each
         // frame. The camera then always looks at the target.
-        transform.position = Vector3.Lerp(transform.position, rot * startPos , (Time.deltaTime * LerpSpeed));
+        transform.position = Vector3.Lerp(transform.position, CameraTarget.position + rot * (startPos - CameraTarget.position), (Time.deltaTime * LerpSpeed));
         transform.LookAt(CameraTarget);
     }
 

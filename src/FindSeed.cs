@@ -75,7 +75,7 @@ public class FindSeed
         return new ReturnData
         {
             Calculation = id,
-            RestBricks = boardSet.Count,
+            RestBricks = bricks.Count < 2 ? bricks.Count : boardSet.Count,
             Time = st.ElapsedMilliseconds
         };
     }
@@ -178,7 +178,7 @@ public class FindSeed
             if ((temp.Z == z && temp.Y == y && temp.X == x + 2) ||
                 (temp.Z == z && temp.Y == y + 1 && temp.X == x + 2) ||
                 (temp.Z == z && temp.Y == y - 1 && temp.X == x + 2))
-            { flag2 = temp.isDead; }
+            { flag2 = flag2 && temp.isDead; }
 
 
             // если  слева от кирпича нет кирпичей в последующей половинке - флаг истина
@@ -186,7 +186,7 @@ public class FindSeed
             if ((temp.Z == z && temp.Y == y && temp.X == x - 2) ||
                 (temp.Z == z && temp.Y == y + 1 && temp.X == x - 2) ||
                 (temp.Z == z && temp.Y == y - 1 && temp.X == x - 2))
-            { flag1 = temp.isDead; }
+            { flag1 = flag1 && temp.isDead; }
 
         }
         if (flag1 || flag2)

@@ -90,7 +90,7 @@ public class GameManager : MahjongObject
 
         StatsManager.Load();
         Log.info(this + "World 0: " + StatsManager.Worlds[0].GameTimeText + "\r\n" +
-            "World 1: " + StatsManager.Worlds[0].GameTimeText + "\r\n" +
+            "World 1: " + StatsManager.Worlds[1].GameTimeText + "\r\n" +
             " Opened: " + StatsManager.Worlds[0].OpenedCount);
 
         // Subscribed here rather than in OnEnable, yet removed in OnDisable; the direct call fills
@@ -187,7 +187,6 @@ public class GameManager : MahjongObject
             Debug.Log("Got IT: " + rd.Calculation);
             UpdateMoves();
         }
-        Analytics.DeadEndShuffleWin(isOK);
     }
 
     private void Brick_OnBrickSelected(Brick brick)
@@ -339,6 +338,7 @@ public class GameManager : MahjongObject
         (StatsManager.Worlds[World].LastPlayed) = Level;
         StatsManager.Save();
         timer = 0;
+        EagleEye = true;
         ScoreSelection = new Stack<BrickBase>();
         ScoreManager.ComboNull();
         BoardManager.NewGame(World, Level);
@@ -688,7 +688,7 @@ public class GameManager : MahjongObject
             }
         }
 
-        Log.info(this + String.Format("Score IS: {0} [max:{4} ] S2 [{1}] S3 [{2}] stars = {3} / Cash = {5} ", ScoreManager.Total, star3, starMax, stars, maxPoints, coins));
+        Log.info(this + String.Format("Score IS: {0} [max:{4} ] S2 [{1}] S3 [{2}] SMax [{6}] stars = {3} / Cash = {5} ", ScoreManager.Total, star2, star3, stars, maxPoints, coins, starMax));
 
         // Stats are updated before unlocking so that LevelsWon below already counts this level.
         StatsManager.Worlds[World].Level[Level].Update(ScoreManager.Total, timer, stars);
@@ -721,8 +721,8 @@ public class GameManager : MahjongObject
         }
         StatsManager.Save();
 
-        // EagleEye starts true and is cleared by any miss, so this needs a game with no misses
-        // past level 3.
+        // EagleEye is set at each new game and cleared by any miss, so this needs a game with no
+        // misses past level 3.
         if (Level > 3 && EagleEye)
         {
             PlayGames.Achivment(3);
@@ -776,7 +776,7 @@ public class GameManager : MahjongObject
     public void ReturnToLevelSelect()
     {
         UiManager.ShowMenu(0);
-        UiManager.levelSelect.PopulateButtons(Config.SelectedWorld, Level--);
+        UiManager.levelSelect.PopulateButtons(Config.SelectedWorld, Level);
     }
 
     public void ShareScore()

@@ -76,8 +76,9 @@ public class LevelButton : MonoBehaviour {
     {
         button = _button;
 
-        // Allocates a new texture on every Set call; LoadImage resizes it to the decoded image.
-        tm = new Texture2D(128, 128);
+        // One texture is kept and reused by every Set call; LoadImage resizes it to the decoded image.
+        if (tm == null)
+            tm = new Texture2D(128, 128);
 
         // Everything below reads from bi, so bi must be filled in before Set is called.
         LevelNumber = bi.Number;

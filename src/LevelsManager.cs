@@ -107,6 +107,7 @@ public class LevelsManager : MahjongObject
             Debug.Log("ERROR: " + www.error);
             UiManager.ShowInfoDialog(www.error);
         }
+        www.Dispose();
     }
 
     public void GetLevelNet(int index)

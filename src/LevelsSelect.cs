@@ -81,6 +81,7 @@ public class LevelsSelect : MahjongObject
     {
         selectedWorld = world;
         coinsText.GetComponent<Animator>().SetTrigger("Deposit");
+        CurrentCash = Bank.Cash;
         coinsText.text = Bank.Cash.ToString();
         Log.info(this + " World: " + world);
         for (int i = 0; i < LevelsManager.GetLevelsCount(world); i++)
@@ -121,8 +122,6 @@ public class LevelsSelect : MahjongObject
             bb.TextureData = rr.LevelImage;
             bit[i] = bb;
         }
-        // CurrentCash is only set by the BankCashFlow handler, so until that event fires this
-        // writes 0 over the value set above.
         coinsText.text = CurrentCash.ToString();
         UpdateButtons(defPage);
     }
@@ -246,9 +245,10 @@ public class LevelsSelect : MahjongObject
     /// </summary>
     IEnumerator PlayGame(int val)
     {
+        Button clicked = currentClicked;
         yield return new WaitForSeconds(LoadDelay);
         GameManager.PlayGame(val);
-        currentClicked.interactable = true;
+        clicked.interactable = true;
         currentClicked = null;
     }
 

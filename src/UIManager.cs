@@ -230,7 +230,8 @@ public class UIManager : MahjongObject
         CameraController.useGyro = yn;
         ShowGyroPanel(false);
         ShowJoy(!yn);
-        tiltOffset.centreAngleOffsetY = Config.GyroOffset;
+        if (Config.GyroOffset != 0)
+            tiltOffset.centreAngleOffsetY = Config.GyroOffset;
         Log.info("Gyro: " + yn);
     }
 
@@ -329,15 +330,16 @@ public class UIManager : MahjongObject
     }
 
     /// <summary>
-    /// Menu 0 is the level select, and it sets that game state. Any open dialog is closed first.
+    /// Menu 0 is the level select, and it sets that game state before any open dialog is closed,
+    /// so closing it doesn't resume play.
     /// </summary>
     public void ShowMenu(int nr)
     {
-        HideDialog();
         if (nr == 0)
         {
             GameManager.SetGameState(GameManager.GameState.LevelSelect);
         }
+        HideDialog();
         if (currentMenu != null)
         {
             currentMenu.IsOpen = false;

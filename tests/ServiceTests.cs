@@ -53,10 +53,17 @@ public class ServiceTests : Game
     {
         PlayFirstLevel();
         Find<Bank>().AdShowMode = Bank.AdMode.Shuffle;
-        string ad = Run("click OK", "click Undo", "click WatchAd", "click OK");
+        Run("click OK");
+        MatchPair();
+        for (int i = 0; i < 20; i++)
+        {
+            Board.Shuffle();
+            Assert.All(Board.BaseBricks.Where(b => !b.isDead).GroupBy(b => b.Type), g => Assert.Equal(0, g.Count() % 2));
+        }
+        string ad = Run("wait 1", "click Undo", "click WatchAd", "click OK");
         Assert.Matches(@"DeadEndShuffleAd world=0, level=0, cash=\d", ad);
         Assert.Contains("DeadEndShuffleWin win=True", ad);
-        Assert.All(Board.BaseBricks, b => Assert.Equal($"tile{b.Type:00}", b.Brick.GetComponent<MeshFilter>().mesh.name));
+        Assert.All(Board.BaseBricks.Where(b => !b.isDead), b => Assert.Equal($"tile{b.Type:00}", b.Brick.GetComponent<MeshFilter>().mesh.name));
         Solve();
         Assert.Equal(0, Board.GetLiveBricks());
     }
@@ -132,6 +139,14 @@ public class ServiceTests : Game
             Assert.Contains("Bricks: " + level.Bricks, Run("wait 0.1", "show"));
         }
         Assert.Equal(level.Seeds[0], Board.CurrentSeed);
+        level = levels.GetLevelAsset(0, 4);
+        level.Seeds.Clear();
+        using (Serve("/05.json", JsonUtility.ToJson(level), out string url))
+        {
+            levels.LevelsUrl = url + "{0:00}.json";
+            levels.GetLevelNet(5);
+            Assert.Contains("Bricks: " + level.Bricks, Run("wait 0.1", "show"));
+        }
 
         levels.LevelsUrl = "http://127.0.0.1:1/{0:00}.json";
         levels.GetLevelNet(12);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -44,6 +45,9 @@ public class WorldTests : Game
         Assert.Equal(2, Find<Bank>().Cash);
         Stats.Load();
         Assert.True(World1.Level[1].isOpen);
+        Run("click OK");
+        Solve();
+        Assert.Contains("Coins: 5", Run("click LevelSelect", "show"));
     }
 
     [Fact]
@@ -90,6 +94,11 @@ public class WorldTests : Game
         Assert.Matches(@"Counter: 20[\s\S]*Combo: x1", Tap(free[0], free.First(b => b.Type != free[0].Type)));
         Solve();
         Assert.Matches(@"Points: 580[\s\S]*Stars: 2/3", Run("wait 1", "show"));
+
+        Find<PlayGames>().Achievements[3] = "eagle_eye_after_a_miss";
+        Run("click Replay");
+        Solve();
+        Assert.Contains("eagle_eye_after_a_miss 100%", Run("wait 1", "click LevelSelect", "click Menu", "wait 1", "click Back", "click Achievements"));
     }
 
     [Fact]
@@ -146,6 +155,7 @@ public class WorldTests : Game
         Assert.Matches(@"Counter: 8[\s\S]*Score: 0", s);
         Assert.DoesNotContain("== Pause ==", s);
         Assert.Matches(@"== LevelSelect ==\s+\[MiddleLevel\]\s+Number: Level 1", Run("click OK", "click Pause", "click Levels", "show"));
+        Assert.False(Find<UIManager>().JoyCanvas.blocksRaycasts);
         Find<Bank>().Put(2, false);
         Assert.Contains("== WorldSelect ==", Run("click MiddleLevel", "wait 1", "click OK", "click Pause", "click Exit", "wait 1", "show"));
         Run("click World1", "wait 3", "click MiddleLevel", "wait 1", "click OK", "click Pause", "click ResetGame");
@@ -179,6 +189,10 @@ public class WorldTests : Game
         Assert.Equal(4, new FindSeed().FindSolution(row, 0).RestBricks);
         row[2].Type = 1; row[3].Type = 0;
         Assert.Equal(0, new FindSeed().FindSolution(row, 0).RestBricks);
+        Assert.Equal(1, new FindSeed().FindSolution(row.Take(1).ToList(), 0).RestBricks);
+        var sorted = new List<BrickBase> { top, row[3], row[1] };
+        sorted.Sort();
+        Assert.Equal(new[] { row[1], row[3], top }, sorted);
     }
 
     [Fact]

@@ -366,13 +366,14 @@ namespace UnityEngine
     }
 
     /// <summary>A real HTTP GET; a coroutine that yields it waits until the answer is in.</summary>
-    public class WWW
+    public class WWW : IDisposable
     {
         static readonly System.Net.Http.HttpClient client = new System.Net.Http.HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         readonly Task<string> task;
         public string url { get; private set; }
         public WWW(string url) { this.url = url; task = client.GetStringAsync(url); }
         public bool isDone { get { return task.IsCompleted; } }
+        public void Dispose() { if (task.IsCompleted) task.Dispose(); }
         internal void WaitDone() { try { task.Wait(); } catch (Exception) { } }
         public string text { get { return task.IsCompletedSuccessfully ? task.Result : ""; } }
         public string error
