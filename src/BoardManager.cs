@@ -84,7 +84,7 @@ public class BoardManager : MahjongObject
     {
         // Draws from 1,000,000,000 up to 1,931,315,527, so the seed is never zero and BuildLevel
         // never mistakes it for the "pick a seed" value.
-        return rnd.Next((1 * 1000000000), 1931315528).GetHashCode();
+        return rnd.Next(1000000000, 1931315528);
     }
 
     public override void Start()

@@ -40,7 +40,7 @@ public class Brick:MonoBehaviour,IPointerClickHandler
    
     void SelectAnimation()
     {
-        LeanTween.scale(gameObject, Vector3.one * (0.85f), .2F).setOnComplete(
+        LeanTween.scale(gameObject, Vector3.one * 0.85f, .2F).setOnComplete(
          () => LeanTween.scale(gameObject, Vector3.one, .1f));
     }
     public void Select(bool fast)
@@ -96,7 +96,7 @@ public class Brick:MonoBehaviour,IPointerClickHandler
 
     public void Restore()
     {
-        Transform parts = (Transform)Instantiate(board.ParticleDestory, transform.position, transform.rotation);
+        Transform parts = Instantiate(board.ParticleDestory, transform.position, transform.rotation);
         parts.GetComponent<ParticleSystem>().Play();
         GameObject.Destroy(parts.gameObject, 1f);
       
@@ -151,7 +151,7 @@ public class Brick:MonoBehaviour,IPointerClickHandler
     {
         if (!fast)
         {
-            Transform parts = (Transform)Instantiate(board.ParticleDestory, transform.position, transform.rotation);
+            Transform parts = Instantiate(board.ParticleDestory, transform.position, transform.rotation);
             parts.GetComponent<ParticleSystem>().Play();
             ShowSelect(false);
             LeanTween.moveY(this.gameObject, 15, animationTime).setEaseInSine().setOnComplete(

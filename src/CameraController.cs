@@ -152,7 +152,7 @@ public class CameraController : MahjongObject
     {
         // Rotates the starting offset around the target and eases toward it a fraction each
         // frame. The camera then always looks at the target.
-        transform.position = Vector3.Lerp(transform.position, CameraTarget.position + rot * (startPos - CameraTarget.position), (Time.deltaTime * LerpSpeed));
+        transform.position = Vector3.Lerp(transform.position, CameraTarget.position + rot * (startPos - CameraTarget.position), Time.deltaTime * LerpSpeed);
         transform.LookAt(CameraTarget);
     }
 

@@ -47,7 +47,7 @@ public class Export : DialogMenu {
             if(i < 10)
                 points += i * 10;
             else
-                points += 10 * 10;                
+                points += 100;                
         }
         return points;
     }

@@ -12,9 +12,7 @@ public class GameLoader : MonoBehaviour
 {
     public struct LevelButtonTemp
     {
-        public string
-            TextureData
-        ;
+        public string TextureData;
         public bool Open;
         public string Info;
         public int LevelNo;
@@ -229,8 +227,8 @@ public class GameLoader : MonoBehaviour
 
         // worldButton[0] and [1] are tied to worlds 2 and 3; world 1's button is always left
         // usable.
-        worldButton[0].GetComponent<Button>().interactable = config.stats.Worlds[1].isOpen == false ? false : true;
-        worldButton[1].GetComponent<Button>().interactable = config.stats.Worlds[2].isOpen == false ? false : true;
+        worldButton[0].GetComponent<Button>().interactable = config.stats.Worlds[1].isOpen;
+        worldButton[1].GetComponent<Button>().interactable = config.stats.Worlds[2].isOpen;
         worldButton[0].GetComponent<Animator>().SetBool("Open", config.stats.Worlds[1].isOpen);
         worldButton[1].GetComponent<Animator>().SetBool("Open", config.stats.Worlds[2].isOpen);
     }

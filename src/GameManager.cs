@@ -226,7 +226,7 @@ public class GameManager : MahjongObject
     public void SetGameState(GameState gs)
     {
         Log.info("GameStateChange: " + gameState.ToString() + " -> " + gs.ToString());
-        (gameState) = gs;
+        gameState = gs;
         if (OnGameStateChange != null) OnGameStateChange(gameState);
     }
 
@@ -335,7 +335,7 @@ public class GameManager : MahjongObject
         }
 
         // Update Last Played Level
-        (StatsManager.Worlds[World].LastPlayed) = Level;
+        StatsManager.Worlds[World].LastPlayed = Level;
         StatsManager.Save();
         timer = 0;
         EagleEye = true;
@@ -488,7 +488,7 @@ public class GameManager : MahjongObject
         int minutes = (int)(timer / 60);
         int seconds = (int)(timer % 60);
 
-        return string.Format("{00:00}:{1:00}", minutes, seconds);
+        return string.Format("{0:00}:{1:00}", minutes, seconds);
     }
 
     /// <summary>

@@ -103,7 +103,7 @@ public class LevelsSelect : MahjongObject
             bb.isPefect = StatsManager.Worlds[world].Level[i].Points == rr.Points;
             // With AllOpened every level is Open; otherwise a level that isn't open but is
             // unlocked can be bought, and anything else stays Locked.
-            bool isAvailable = AllOpened ? AllOpened : StatsManager.Worlds[world].Level[i].isOpen;
+            bool isAvailable = AllOpened || StatsManager.Worlds[world].Level[i].isOpen;
             if (isAvailable)
             {
                 bb.State = LevelButton.State.Open;
@@ -139,7 +139,7 @@ public class LevelsSelect : MahjongObject
         currentItem = current;
         switch (current)
         {
-            case (0):
+            case 0:
                 levelButton[0].gameObject.SetActive(false);
                 levelButton[2].gameObject.SetActive(true);
 
@@ -149,7 +149,7 @@ public class LevelsSelect : MahjongObject
                 Left.interactable = false;
                 Right.interactable = true;
                 break;
-            case (19):
+            case 19:
                 levelButton[0].gameObject.SetActive(true);
                 levelButton[2].gameObject.SetActive(false);
 

@@ -26,7 +26,7 @@ public class MusicPlayer : MonoBehaviour
     {
         switch (gs)
         {
-            case (GameManager.GameState.LevelSelect):
+            case GameManager.GameState.LevelSelect:
                 mainSnapshotNormal.TransitionTo(3f);
                 waterSource.Stop();
                 backgroundSource.Stop();
@@ -37,15 +37,15 @@ public class MusicPlayer : MonoBehaviour
                     Music();
                 }
                 break;
-            case (GameManager.GameState.Playing):
+            case GameManager.GameState.Playing:
                 mainAmbientSnapshot.TransitionTo(5f);
                 waterSource.Play();
                 Background();
                 break;
-            case (GameManager.GameState.Paused):
+            case GameManager.GameState.Paused:
                 mainSnapshotPause.TransitionTo(3f);
                 break;
-            case (GameManager.GameState.ExitToMenu):
+            case GameManager.GameState.ExitToMenu:
                 waterSource.Stop();
                 backgroundSource.Stop();
                 // Calls Start again to bring back the menu theme.

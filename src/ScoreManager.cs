@@ -106,7 +106,7 @@ public class ScoreManager : MahjongObject
         StartCoroutine(Flash());
         comboText.text = string.Format("x{0}", comboStage);
         // Stage 10 fills the image completely, and the colour moves toward flashColor as it fills.
-        comboImage.fillAmount = (float)comboStage * 0.1f;
+        comboImage.fillAmount = comboStage * 0.1f;
         pointText.text = Total.ToString();
         comboImage.color = Color.Lerp(baseColor, flashColor, comboImage.fillAmount);
     }

@@ -39,31 +39,31 @@ public class Sounds : MonoBehaviour
     {
         switch (snd)
         {
-            case (Sound.Score):
+            case Sound.Score:
                 SFX.PlayOneShot(SoundScore);
                 break;
-            case (Sound.BrickSelect):
+            case Sound.BrickSelect:
                 SFX.PlayOneShot(SoundSelect);
                 break;
-            case (Sound.BrickDeselect):
+            case Sound.BrickDeselect:
                 SFX.PlayOneShot(SoundDeselect);
                 break;
-            case (Sound.ComboGone):
+            case Sound.ComboGone:
                 SFX.PlayOneShot(ComboGone);
                 break;
-            case (Sound.CoinAdd):
+            case Sound.CoinAdd:
                 SFX.PlayOneShot(CoinAdd);
                 break;
-            case (Sound.CoinTake):
+            case Sound.CoinTake:
                 SFX.PlayOneShot(CoinTake);
                 break;
-            case (Sound.UIclick):
+            case Sound.UIclick:
                 SFX.PlayOneShot(UIclick);
                 break;
-            case (Sound.UIhide):
+            case Sound.UIhide:
                 SFX.PlayOneShot(UIhide);
                 break;
-            case (Sound.UIshow):
+            case Sound.UIshow:
                 SFX.PlayOneShot(UIshow);
                 break;
         }

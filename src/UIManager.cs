@@ -146,19 +146,19 @@ public class UIManager : MahjongObject
     {
         switch (gameState)
         {
-            case (GameManager.GameState.Playing):
+            case GameManager.GameState.Playing:
                 ChangePinSprite();
                 ShowJoy(!Config.GYRO);
                 SetGamePlayButtonsState(true);
                 break;
-            case (GameManager.GameState.LevelSelect):
+            case GameManager.GameState.LevelSelect:
                 ShowJoy(false);
                 break;
-            case (GameManager.GameState.Paused):
+            case GameManager.GameState.Paused:
                 SetGamePlayButtonsState(false);
                 ShowJoy(false);
                 break;
-            case (GameManager.GameState.GameOver):
+            case GameManager.GameState.GameOver:
                 MovesText.text = "0";
                 ShowJoy(false);
                 SetGamePlayButtonsState(false);

@@ -92,7 +92,7 @@ public class WorldStat
     {
         int minutes = (int)(timer / 60f);
         int seconds = (int)(timer % 60f);
-        string timerString = System.String.Format("{00:00}:{1:00}", minutes, seconds);
+        string timerString = System.String.Format("{0:00}:{1:00}", minutes, seconds);
         return timerString;
     }
     #endregion
