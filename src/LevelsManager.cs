@@ -160,7 +160,7 @@ public class LevelsManager : MahjongObject
     /// </summary>
     Info AssetLevelToLevel(LevelInfo li)
     {
-        Info info = new Info()
+        return new Info()
         {
             LevelData = li.LevelData.Replace(" ", ""),
             LevelImage = li.LevelImage,
@@ -172,8 +172,6 @@ public class LevelsManager : MahjongObject
             Points = li.Points,
             Seeds = li.Seeds
         };
-
-        return info;
     }
 
 }

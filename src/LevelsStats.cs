@@ -94,7 +94,6 @@ public class LevelsStats:MonoBehaviour
     {
         int minutes = (int)(timer / 60f);
         int seconds = (int)(timer % 60f);
-        string timerString = System.String.Format("{0:00}:{1:00}", minutes, seconds);
-        return timerString;
+        return System.String.Format("{0:00}:{1:00}", minutes, seconds);
     }
 }

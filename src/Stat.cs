@@ -57,8 +57,7 @@ public class Stat{
     {
         int minutes = (int)(timer / 60f);
         int seconds = (int)(timer % 60f);
-        string timerString = System.String.Format("{0:00}:{1:00}", minutes, seconds);
-        return timerString;
+        return System.String.Format("{0:00}:{1:00}", minutes, seconds);
     }
 
 

@@ -92,8 +92,7 @@ public class WorldStat
     {
         int minutes = (int)(timer / 60f);
         int seconds = (int)(timer % 60f);
-        string timerString = System.String.Format("{0:00}:{1:00}", minutes, seconds);
-        return timerString;
+        return System.String.Format("{0:00}:{1:00}", minutes, seconds);
     }
     #endregion
 
