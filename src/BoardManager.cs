@@ -72,12 +72,12 @@ public class BoardManager : MahjongObject
 
     private void OnEnable()
     {
-        LevelsManager.OnLevelDataLoaded += Levels_OnLevelDataLoaded1;
+        LevelsManager.OnLevelDataLoaded += Levels_OnLevelDataLoaded;
     }
 
     private void OnDisable()
     {
-        LevelsManager.OnLevelDataLoaded -= Levels_OnLevelDataLoaded1;
+        LevelsManager.OnLevelDataLoaded -= Levels_OnLevelDataLoaded;
     }
 
     int GetRandomSeed()
@@ -201,7 +201,7 @@ public class BoardManager : MahjongObject
         GameManager.CurrentLevelJson = CurrentLevel;
     }
 
-    private void Levels_OnLevelDataLoaded1(int World, int Level, LevelsManager.Info li, bool isLocal)
+    private void Levels_OnLevelDataLoaded(int World, int Level, LevelsManager.Info li, bool isLocal)
     {
         // Only server data rebuilds the board; local data is handled elsewhere. The server level
         // is built from its first stored seed, or from a random one when it has none.
@@ -340,8 +340,8 @@ public class BoardManager : MahjongObject
     }
     public bool RestoreJustKilled()
     {
-        // jk is used only for the count logged below.
-        int jk = BaseBricks.Count;
+        // bricksBefore is used only for the count logged below.
+        int bricksBefore = BaseBricks.Count;
         if (JustKilled.Count == 2)
         {
             JustKilled[0].SetDead(false, false);
@@ -351,7 +351,7 @@ public class BoardManager : MahjongObject
             PlaceBrick(JustKilled[0].Position, JustKilled[0]).Restore();
             PlaceBrick(JustKilled[1].Position, JustKilled[1]).Restore();
             JustKilled.Clear();
-            Debug.Log(jk + " "+ BaseBricks.Count);
+            Debug.Log(bricksBefore + " "+ BaseBricks.Count);
             return true;
         }
         return false;
@@ -518,11 +518,11 @@ public class BoardManager : MahjongObject
                     {
                         // The type comes before the ID on purpose: both come from pseudRandom, so
                         // changing the order changes every board built from a seed.
-                        int tY = Randomize(groups);
+                        int type = Randomize(groups);
                         int theID = pseudRandom.Next(100000, 200000);
                         startPos = new Vector3(x * BrickOffset.x, c * BrickOffset.y,
                                                y * BrickOffset.z) + positionOffset[SceneManager.GetActiveScene().buildIndex];
-                        BrickBase bb = new BrickBase(id, x, y, c, tY, theID, startPos);
+                        BrickBase bb = new BrickBase(id, x, y, c, type, theID, startPos);
                         if (!virtualGame)
                             PlaceBrick(startPos, bb);
                         BaseBricks.Add(bb);
@@ -583,14 +583,14 @@ public class BoardManager : MahjongObject
         // Each layer holds 18 x 32 = 576 digits, so the string length must be an exact multiple of
         // that; for example 1728 characters make 3 layers. More than 5 layers would overflow
         // iBoard.
-        int doo = 576;
+        int layerLength = h * w;
         string layout = CurrentLevel.LevelData;
         if (layout == null)
         {
             Log.error("No level string, return!");
             return;
         }
-        int size = Math.DivRem(layout.Length, doo, out rem);
+        int size = Math.DivRem(layout.Length, layerLength, out rem);
 
       if (rem != 0)
         {
@@ -621,19 +621,19 @@ public class BoardManager : MahjongObject
 
     /// <summary>
     /// Rejection sampling: each type is drawn until one with fewer than 4 uses turns up. This ends
-    /// only if the tile count is at most 4 × maxx; ParseLayout and Shuffle make it exactly that.
+    /// only if the tile count is at most 4 × groups; ParseLayout and Shuffle make it exactly that.
     /// </summary>
-    private int Randomize(int maxx)
+    private int Randomize(int groups)
     {
         bool found = false;
-        int typer = -1;
+        int type = -1;
         while (!found)
         {
-            typer = pseudRandom.Next(0, maxx);
-            if (typeGroup[typer] < 4)
+            type = pseudRandom.Next(0, groups);
+            if (typeGroup[type] < 4)
             {
-                typeGroup[typer]++;
-                return typer;
+                typeGroup[type]++;
+                return type;
             };
         }
         return -1;

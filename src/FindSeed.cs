@@ -160,8 +160,8 @@ public class FindSeed
 
         // Флаги отображают возможность свободного перемещения кирпича справа и слева, если они не равны true то кирпич заблокирован
         // Given flags are markers of ability to move the brick right or left, if they are false, brick is blocked move
-        bool flag1 = true;
-        bool flag2 = true;
+        bool leftFree = true;
+        bool rightFree = true;
 
         int x = ba.X;
         int y = ba.Y;
@@ -178,7 +178,7 @@ public class FindSeed
             if ((temp.Z == z && temp.Y == y && temp.X == x + 2) ||
                 (temp.Z == z && temp.Y == y + 1 && temp.X == x + 2) ||
                 (temp.Z == z && temp.Y == y - 1 && temp.X == x + 2))
-            { flag2 = flag2 && temp.isDead; }
+            { rightFree = rightFree && temp.isDead; }
 
 
             // если  слева от кирпича нет кирпичей в последующей половинке - флаг истина
@@ -186,10 +186,10 @@ public class FindSeed
             if ((temp.Z == z && temp.Y == y && temp.X == x - 2) ||
                 (temp.Z == z && temp.Y == y + 1 && temp.X == x - 2) ||
                 (temp.Z == z && temp.Y == y - 1 && temp.X == x - 2))
-            { flag1 = flag1 && temp.isDead; }
+            { leftFree = leftFree && temp.isDead; }
 
         }
-        if (flag1 || flag2)
+        if (leftFree || rightFree)
             return true;
         else
             return false;

@@ -64,7 +64,7 @@ public class GameManager : MahjongObject
     {
         BoardManager.OnBoardReady -= Board_OnBoardReady;
         Lottery.OnDialogAnswer -= Lottery_OnDialogAnswer;
-        Bank.BankCashFlow -= Bank_BankCashFlow1;
+        Bank.BankCashFlow -= Bank_BankCashFlow;
         PlayGames.OnPlayGamesError -= PlayGames_OnPlayGamesError;
         Brick.OnBrickSelected -= Brick_OnBrickSelected;
         Bank.OnAdFinished -= Bank_OnAdFinished;
@@ -95,9 +95,9 @@ public class GameManager : MahjongObject
 
         // Subscribed here rather than in OnEnable, yet removed in OnDisable; the direct call fills
         // the coin display at start.
-        Bank.BankCashFlow += Bank_BankCashFlow1;
+        Bank.BankCashFlow += Bank_BankCashFlow;
 
-        Bank_BankCashFlow1(this, Bank.Cash, false);
+        Bank_BankCashFlow(this, Bank.Cash, false);
 
         if (Config.SelectedWorld >= 0)
         {
@@ -254,7 +254,7 @@ public class GameManager : MahjongObject
     /// Coins spent on undo or hints during play skip the coin sound and animation; the displayed
     /// balance always updates.
     /// </summary>
-    private void Bank_BankCashFlow1(object sender, int Cash, bool VFX)
+    private void Bank_BankCashFlow(object sender, int Cash, bool VFX)
     {
         bool FreeCoins = false;
         if (isPlaying)
@@ -673,7 +673,7 @@ public class GameManager : MahjongObject
         if (ScoreManager.Total > star3) stars = 2;
         if (ScoreManager.Total > starMax) stars = 3;
 
-        float[] Stars = new float[3] { star2, star3, starMax };
+        float[] starPoints = new float[3] { star2, star3, starMax };
 
         if (StatsManager.Worlds[World].Level[Level].Points < ScoreManager.Total)
         {
@@ -728,7 +728,7 @@ public class GameManager : MahjongObject
             PlayGames.Achivment(3);
         }
         UiManager.ShowDialog(0);
-        UiManager.Dialogs[0].GetComponent<ShowOverPoints>().ShowPoints(ScoreManager.Total, maxPoints, GameTimer(), stars, coins, Stars);
+        UiManager.Dialogs[0].GetComponent<ShowOverPoints>().ShowPoints(ScoreManager.Total, maxPoints, GameTimer(), stars, coins, starPoints);
         PlayGames.Score(StatsManager.Worlds[World].TotalPoints, World);
         Analytics.Score(World, Level, ScoreManager.Total, stars);
     }
@@ -749,10 +749,10 @@ public class GameManager : MahjongObject
         if (BoardManager.BaseBricks.Count > 2)
         {
             string Message = "";
-            int Time = Simulator.Simulate(true);
-            if (Time > 0)
+            int bricksLeft = Simulator.Simulate(true);
+            if (bricksLeft > 0)
             {
-                Message = "not good, some bricks left: " + Time;
+                Message = "not good, some bricks left: " + bricksLeft;
             }
             else
             {
