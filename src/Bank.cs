@@ -92,10 +92,10 @@ public class Bank:MahjongObject
         
             int count = Config.SelectedWorld + 1;
             UiManager.ShowDialog(3);
-            var rnd = UnityEngine.Random.Range(count, 4);
-            UiManager.Dialogs[3].GetComponent<WinCoins>().Play(rnd);
+            var coins = UnityEngine.Random.Range(count, 4);
+            UiManager.Dialogs[3].GetComponent<WinCoins>().Play(coins);
            
-            Put(rnd,false);
+            Put(coins,false);
     }
 
     public bool Take(int count,object sender)

@@ -22,7 +22,7 @@ public class LevelButton : MonoBehaviour {
         private set;
     }
 
-    Texture2D tm;
+    Texture2D texture;
 
     public int LevelNumber;
     public struct ButtonInfo
@@ -77,8 +77,8 @@ public class LevelButton : MonoBehaviour {
         button = _button;
 
         // One texture is kept and reused by every Set call; LoadImage resizes it to the decoded image.
-        if (tm == null)
-            tm = new Texture2D(128, 128);
+        if (texture == null)
+            texture = new Texture2D(128, 128);
 
         // Everything below reads from bi, so bi must be filled in before Set is called.
         LevelNumber = bi.Number;
@@ -141,8 +141,8 @@ public class LevelButton : MonoBehaviour {
         // keeps its previous texture.
         if (TextureData != null)
         {
-            tm.LoadImage(Convert.FromBase64String(this.TextureData));
-        rImage.texture = tm;
+            texture.LoadImage(Convert.FromBase64String(this.TextureData));
+        rImage.texture = texture;
             }
     }
 

@@ -28,7 +28,7 @@ public class LevelsSelect : MahjongObject
     /// Fixed at 20 entries, so a world with more than 20 levels overruns it in PopulateButtons;
     /// UpdateButtons assumes indices 0 to 19 are all filled.
     /// </summary>
-    private LevelButton.ButtonInfo[] bit = new LevelButton.ButtonInfo[20];
+    private LevelButton.ButtonInfo[] buttonInfos = new LevelButton.ButtonInfo[20];
     private bool justClicked = false;
     private Button currentClicked;
     private int CurrentCash;
@@ -86,41 +86,41 @@ public class LevelsSelect : MahjongObject
         Log.info(this + " World: " + world);
         for (int i = 0; i < LevelsManager.GetLevelsCount(world); i++)
         {
-            bit[i] = new LevelButton.ButtonInfo();
-            LevelButton.ButtonInfo bb = new LevelButton.ButtonInfo();
+            buttonInfos[i] = new LevelButton.ButtonInfo();
+            LevelButton.ButtonInfo info = new LevelButton.ButtonInfo();
 
-            LevelsManager.Info rr = LevelsManager.GetLevelAsset(world, i);
-            bb.Time = StatsManager.Worlds[world].Level[i].TimeString;
-            bb.Points = StatsManager.Worlds[world].Level[i].Points;
-            bb.Bricks = rr.Bricks;
-            bb.Stars = StatsManager.Worlds[world].Level[i].Stars;
-            bb.Cost = rr.Cost;
-            bb.World = world;
-            bb.Number = i + 1;
-            bb.perfectColor = perfectColor;
+            LevelsManager.Info level = LevelsManager.GetLevelAsset(world, i);
+            info.Time = StatsManager.Worlds[world].Level[i].TimeString;
+            info.Points = StatsManager.Worlds[world].Level[i].Points;
+            info.Bricks = level.Bricks;
+            info.Stars = StatsManager.Worlds[world].Level[i].Stars;
+            info.Cost = level.Cost;
+            info.World = world;
+            info.Number = i + 1;
+            info.perfectColor = perfectColor;
             // A level counts as perfect only when its saved points match the level's point total
             // exactly.
-            bb.isPefect = StatsManager.Worlds[world].Level[i].Points == rr.Points;
+            info.isPefect = StatsManager.Worlds[world].Level[i].Points == level.Points;
             // With AllOpened every level is Open; otherwise a level that isn't open but is
             // unlocked can be bought, and anything else stays Locked.
             bool isAvailable = AllOpened || StatsManager.Worlds[world].Level[i].isOpen;
             if (isAvailable)
             {
-                bb.State = LevelButton.State.Open;
+                info.State = LevelButton.State.Open;
             }
             else
             {
                 if (!isAvailable && StatsManager.Worlds[world].Level[i].isUnlocked)
                 {
-                    bb.State = LevelButton.State.Unlocked;
+                    info.State = LevelButton.State.Unlocked;
                 }
                 else
                 {
-                    bb.State = LevelButton.State.Locked;
+                    info.State = LevelButton.State.Locked;
                 }
             }
-            bb.TextureData = rr.LevelImage;
-            bit[i] = bb;
+            info.TextureData = level.LevelImage;
+            buttonInfos[i] = info;
         }
         coinsText.text = CurrentCash.ToString();
         UpdateButtons(defPage);
@@ -143,7 +143,7 @@ public class LevelsSelect : MahjongObject
                 levelButton[0].gameObject.SetActive(false);
                 levelButton[2].gameObject.SetActive(true);
 
-                levelButton[2].bi = bit[current + 1];
+                levelButton[2].bi = buttonInfos[current + 1];
                 levelButton[2].Set(levelButton[2].GetComponent<Button>());
 
                 Left.interactable = false;
@@ -153,7 +153,7 @@ public class LevelsSelect : MahjongObject
                 levelButton[0].gameObject.SetActive(true);
                 levelButton[2].gameObject.SetActive(false);
 
-                levelButton[0].bi = bit[current - 1];
+                levelButton[0].bi = buttonInfos[current - 1];
                 levelButton[0].Set(levelButton[0].GetComponent<Button>());
 
                 Left.interactable = true;
@@ -162,8 +162,8 @@ public class LevelsSelect : MahjongObject
             default:
                 levelButton[0].gameObject.SetActive(true);
                 levelButton[2].gameObject.SetActive(true);
-                levelButton[0].bi = bit[current - 1];
-                levelButton[2].bi = bit[current + 1];
+                levelButton[0].bi = buttonInfos[current - 1];
+                levelButton[2].bi = buttonInfos[current + 1];
 
                 levelButton[0].Set(levelButton[0].GetComponent<Button>());
                 levelButton[2].Set(levelButton[2].GetComponent<Button>());
@@ -173,7 +173,7 @@ public class LevelsSelect : MahjongObject
                 break;
 
         }
-        levelButton[1].bi = bit[current];
+        levelButton[1].bi = buttonInfos[current];
         levelButton[1].Set(levelButton[1].GetComponent<Button>());
     }
 
@@ -240,14 +240,14 @@ public class LevelsSelect : MahjongObject
     }
 
     /// <summary>
-    /// Waits LoadDelay seconds so the click sound and animation can play, then starts level val
+    /// Waits LoadDelay seconds so the click sound and animation can play, then starts the given level
     /// (0-based).
     /// </summary>
-    IEnumerator PlayGame(int val)
+    IEnumerator PlayGame(int level)
     {
         Button clicked = currentClicked;
         yield return new WaitForSeconds(LoadDelay);
-        GameManager.PlayGame(val);
+        GameManager.PlayGame(level);
         clicked.interactable = true;
         currentClicked = null;
     }

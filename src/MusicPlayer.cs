@@ -84,8 +84,8 @@ public class MusicPlayer : MonoBehaviour
         return Random.Range(20f, 40f);
     }
 
-    int GetRandomTune(int lenght)
+    int GetRandomTune(int length)
     {
-        return Random.Range(0, lenght);
+        return Random.Range(0, length);
     }
 }

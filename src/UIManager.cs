@@ -243,16 +243,16 @@ public class UIManager : MahjongObject
         JoyCanvas.alpha = (yn) ? 1f : 0f;
     }
 
-    public void SetMusicVol(float aa)
+    public void SetMusicVol(float volume)
     {
-        Mixer.SetFloat("MusicVol", aa);
-        Config.MusicVOL = aa;
+        Mixer.SetFloat("MusicVol", volume);
+        Config.MusicVOL = volume;
     }
 
-    public void SetSFXVol(float aa)
+    public void SetSFXVol(float volume)
     {
-        Mixer.SetFloat("SFXVol", aa);
-        Config.SoundVOL = aa;
+        Mixer.SetFloat("SFXVol", volume);
+        Config.SoundVOL = volume;
     }
 
     /// <summary>
@@ -265,9 +265,9 @@ public class UIManager : MahjongObject
 
     public void LoadNext()
     {
-        int aa = SceneManager.GetActiveScene().buildIndex + 1;
-        SceneManager.LoadScene(aa);
-        Log.info("Loaded scene index: " + aa);
+        int sceneIndex = SceneManager.GetActiveScene().buildIndex + 1;
+        SceneManager.LoadScene(sceneIndex);
+        Log.info("Loaded scene index: " + sceneIndex);
     }
 
     public void Quit()

@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-/// <summary>World scene jobs: level select, play, score, game over, hint, undo, pause; board rules.</summary>
+/// <summary>World scene: level select, play, score, game over, hint, undo, pause; board rules.</summary>
 public class WorldTests : Game
 {
     static WorldStat World1 => Stats.Worlds[0];
